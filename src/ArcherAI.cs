@@ -7,6 +7,7 @@ public class ArcherAI: AI {
     public bool jumpEnabled = true;
     public int jumpForce = 500;
     private bool _hasTriedJump;
+    [SerializeField]
     private GameObject arrowPrefab; 
 
     /// <summary>

@@ -34,8 +34,6 @@ public class PlayerCombat : NetworkBehaviour
     public AudioClip playerProjectile;
     public AudioClip playerDeath;
 
-    private bool _canAttack;
-
     [SerializeField][FormerlySerializedAs("_projectilePrefab")] private GameObject projectilePrefab;
     private PlayerActionsControls _playerActionsControls;
 
@@ -56,13 +54,6 @@ public class PlayerCombat : NetworkBehaviour
         _playerActionsControls.Disable();
     }
 
-    private void Start()
-    {
-        // The attack permission is copied once at start, so later changes to the movement script's
-        // flag do not reach this component.
-        _canAttack = script._canAttack;
-    }
-
     void Update()
     {
         if (Time.time >= _nextAttackTime)
@@ -75,7 +66,7 @@ public class PlayerCombat : NetworkBehaviour
                 // Attack only fires the "Attack" trigger; hits are resolved later in
                 // PlaySwordSwing, which nothing here calls, so the animation is expected to drive
                 // it.
-                if (_playerActionsControls.Land.Attack.WasPressedThisFrame() && _canAttack)
+                if (_playerActionsControls.Land.Attack.WasPressedThisFrame() && script._canAttack)
                 {
                     Attack();
                     // At a rate of 2.5 the next attack is allowed 0.4 seconds later; the timer

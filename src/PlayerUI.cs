@@ -7,6 +7,7 @@ public class PlayerUI : NetworkBehaviour
 {
     [SerializeField] private GameObject PauseMenu;
     [SerializeField] private GameObject victoryMenu;
+    [SerializeField] private GameObject settingsMenu;
     [SerializeField] private AudioSource uiSource;
     [SerializeField] private PlayerSpawnPoint script;
 
@@ -111,7 +112,7 @@ public class PlayerUI : NetworkBehaviour
 
     public void Settings()
     {
-       Debug.Log("ouais les settings là");
+        settingsMenu.SetActive(true);
     }
 
     /// <summary>
