@@ -1,0 +1,202 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using TMPro;
+using Unity.Netcode;
+using Unity.Services.Lobbies;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Lobby, network and menus: jobs 1 to 8, then the lobby flow's error paths, the ready check and
+/// the settings' rules.
+/// </summary>
+public class MenuTests : Session
+{
+    private void CreateLobby(string name)
+    {
+        Load("Lobby");
+        Click("Canvas/CreateLobby");
+        Child("Canvas/LobbyCreateUI/LobbyName").GetComponent<TMP_InputField>().text = name;
+        Click("Canvas/LobbyCreateUI/Create");
+        Host.Step(2);
+    }
+
+    private void JoinWithCode(string code)
+    {
+        Load("Lobby");
+        Child("Canvas/JoinCode").GetComponent<TMP_InputField>().text = code;
+        Click("Canvas/JoinLobby");
+    }
+
+    [Fact]
+    public void CreateLobbyHostsAndOpensCharacterSelection()
+    {
+        CreateLobby("Friday night");
+
+        Assert.Equal("Friday night", GameLobby.Instance.GetLobby().Name);
+        Assert.Equal(6, GameLobby.Instance.GetLobby().LobbyCode.Length);
+        Assert.True(NetworkManager.Singleton.IsHost);
+        Assert.Equal("CharacterSelection", Scene);
+    }
+
+    [Fact]
+    public void CreateLobbyWithEmptyNameIsLoggedAndStartsNothing()
+    {
+        CreateLobby("");
+
+        Assert.Contains("LobbyServiceException", Log.ToString());
+        Assert.Null(GameLobby.Instance.GetLobby());
+        Assert.False(NetworkManager.Singleton.IsHost);
+        Assert.Equal("Lobby", Scene);
+    }
+
+    [Fact]
+    public async Task JoinByCodeShowsConnectingThenTheFailure()
+    {
+        Host.Step();
+        string code = (await LobbyService.Instance.CreateLobbyAsync("Other", 4)).LobbyCode;
+        JoinWithCode(code);
+
+        Assert.True(Child("Canvas/ConnectingUI").activeSelf);
+        Assert.Same(code, GameLobby.Instance.GetLobby().LobbyCode);
+        Host.Step();
+        Assert.False(Child("Canvas/ConnectingUI").activeSelf);
+        Assert.True(Child("Canvas/ConnectionResponseUI").activeSelf);
+        Assert.Equal("Failed to connect", Text("Canvas/ConnectionResponseUI/Message"));
+        Click("Canvas/ConnectionResponseUI/Close");
+        Assert.False(Child("Canvas/ConnectionResponseUI").activeSelf);
+    }
+
+    [Theory]
+    [InlineData("")]
+    [InlineData("ZZZZZZ")]
+    public void JoinWithEmptyOrUnknownCodeIsLoggedAndStartsNoClient(string code)
+    {
+        JoinWithCode(code);
+        Host.Step();
+
+        Assert.Contains("Lobby not found", Log.ToString());
+        Assert.False(NetworkManager.Singleton.IsClient);
+        Assert.False(Child("Canvas/ConnectionResponseUI").activeSelf);
+    }
+
+    [Fact]
+    public void LobbyScreenGoesBackToTheMenu()
+    {
+        Load("Lobby");
+        Click("Canvas/MainMenu");
+        Host.Step();
+
+        Assert.Equal("Menu", Scene);
+    }
+
+    [Fact]
+    public void MenuHostsDirectlyOrFailsToJoin()
+    {
+        Load("Menu");
+        int failures = 0;
+        GameMultiplayer.Instance.OnFailedToJoinGame += (sender, e) => failures++;
+        Click("Canvas/JoinGame");
+        Host.Step();
+        Assert.Equal(1, failures);
+        Assert.False(NetworkManager.Singleton.IsClient);
+
+        Click("Canvas/CreateGame");
+        Host.Step();
+        Assert.True(NetworkManager.Singleton.IsHost);
+        Assert.Equal("CharacterSelection", Scene);
+    }
+
+    [Fact]
+    public void NetcodeTestPanelStartsAndHides()
+    {
+        Load("Menu");
+        Click("Canvas/StartHost");
+
+        Assert.True(NetworkManager.Singleton.IsHost);
+        Assert.Equal(new ulong[] { 0 }, NetworkManager.Singleton.ConnectedClientsIds);
+        Assert.False(Child("Canvas/TestingNetcodeUI").activeSelf);
+    }
+
+    [Fact]
+    public void CharacterSelectShowsTheLobbyAndLoadsTheLevelWhenReady()
+    {
+        CreateLobby("Friday night");
+        Host.Step();
+        string code = GameLobby.Instance.GetLobby().LobbyCode;
+
+        Assert.Equal("Lobby Name: Friday night", Text("Canvas/LobbyName"));
+        Assert.Equal("Lobby Code: " + code, Text("Canvas/LobbyCode"));
+        Assert.Equal("Waiting for all players... 0/1", Text("Canvas/PlayerCount"));
+        Host.Step(10);
+        Assert.Equal("CharacterSelection", Scene);
+
+        Click("Canvas/Ready");
+        Assert.Equal("ReadySprite", Child("Canvas/Ready").GetComponent<Button>().image.sprite.name);
+        Host.Step(2);
+        Assert.Equal("DemoBackGroundParallax", Scene);
+        int seed = CharacterSelectReady.Instance.randomSeed.Value;
+        Assert.True(seed > 0);
+        Assert.Equal(seed.ToString(), Text("Canvas/Seed"));
+    }
+
+    [Fact]
+    public void SettingsListTheCurrentRefreshRateAndSetTheMixerInDecibels()
+    {
+        Load("Menu");
+        var settings = UnityEngine.Object.FindObjectOfType<SettingsMenu>();
+        var dropdown = Child("Canvas/SettingsMenu/Resolution").GetComponent<TMP_Dropdown>();
+
+        Assert.Equal(new[] { "1280x720 60 Hz", "1920x1080 60 Hz" }, dropdown.options.Select(o => o.text));
+        Assert.Equal(1, dropdown.value);
+        settings.SetFullScreen(false);
+        settings.SetResolution(0);
+        Assert.Equal((1280, 720, false), (Screen.width, Screen.height, Screen.fullScreen));
+
+        settings.SetVolume(0.1f);
+        settings.SetFXVolume(1);
+        settings.SetMusicVolume(0.5f);
+        Assert.True(settings.audioMixer.GetFloat("Volume", out float volume));
+        Assert.Equal(-20, volume, 3);
+        Assert.True(settings.audioMixer.GetFloat("FXVolume", out float fx));
+        Assert.Equal(0, fx, 3);
+        Assert.True(settings.audioMixer.GetFloat("MusicVolume", out float music));
+        Assert.Equal(-6.021, music, 3);
+    }
+
+    [Fact]
+    public void SettingsSaveAndLoadThroughPlayerPrefs()
+    {
+        Load("Menu");
+        var settings = UnityEngine.Object.FindObjectOfType<SettingsMenu>();
+        settings.SetVolume(0.3f);
+        settings.SetFXVolume(0.4f);
+        settings.SetMusicVolume(0.5f);
+        Screen.fullScreen = false;
+        settings.SaveSettings();
+
+        Load("Menu");
+        settings = UnityEngine.Object.FindObjectOfType<SettingsMenu>();
+        Screen.fullScreen = true;
+        settings.LoadSettings();
+        Assert.Equal((0.3f, 0.4f, 0.5f), (settings.volumeSlider.value, settings.fxSlider.value, settings.musicSlider.value));
+        Assert.False(Screen.fullScreen);
+        Assert.Equal(1, PlayerPrefs.GetInt("ResolutionPreference"));
+    }
+
+    [Fact]
+    public void RunningHandAlternatesItsAnimations()
+    {
+        Load("Menu");
+        var animator = Child("Canvas/RunningHand").GetComponent<Animator>();
+        Seconds(9.1f);
+
+        Assert.Equal(new[] { "PlayAnim" }, animator.triggers);
+        Assert.Equal(1, Child("Canvas/RunningHand/HandImage").transform.localScale.x);
+        Seconds(9);
+        Assert.Equal(new[] { "PlayAnim", "PlayLeftAnim" }, animator.triggers.Take(2));
+    }
+}
