@@ -131,9 +131,6 @@ public class MenuTests : Session
         Assert.Equal("Lobby Name: Friday night", Text("Canvas/LobbyName"));
         Assert.Equal("Lobby Code: " + code, Text("Canvas/LobbyCode"));
         Assert.Equal("Waiting for all players... 0/1", Text("Canvas/PlayerCount"));
-        Host.Step(10);
-        Assert.Equal("CharacterSelection", Scene);
-
         Click("Canvas/Ready");
         Assert.Equal("ReadySprite", Child("Canvas/Ready").GetComponent<Button>().image.sprite.name);
         Host.Step(2);
@@ -141,6 +138,18 @@ public class MenuTests : Session
         int seed = CharacterSelectReady.Instance.randomSeed.Value;
         Assert.True(seed > 0);
         Assert.Equal(seed.ToString(), Text("Canvas/Seed"));
+    }
+
+    [Fact]
+    public void LevelLoadsOnlyWhenEveryConnectedClientIsReady()
+    {
+        CreateLobby("Friday night");
+        Field<System.Collections.Generic.List<ulong>>(NetworkManager.Singleton, "_connectedClientsIds").Add(1);
+        Click("Canvas/Ready");
+        Host.Step(10);
+
+        Assert.Equal("Waiting for all players... 1/2", Text("Canvas/PlayerCount"));
+        Assert.Equal("CharacterSelection", Scene);
     }
 
     [Fact]
@@ -192,11 +201,21 @@ public class MenuTests : Session
     {
         Load("Menu");
         var animator = Child("Canvas/RunningHand").GetComponent<Animator>();
-        Seconds(9.1f);
+        Transform image = Child("Canvas/RunningHand/HandImage").transform;
+        float Next()
+        {
+            int count = animator.triggers.Count;
+            for (int i = 0; i < 500 && animator.triggers.Count == count; i++)
+            {
+                Host.Step();
+            }
+            return image.localScale.x;
+        }
+        Seconds(4.9f);
 
-        Assert.Equal(new[] { "PlayAnim" }, animator.triggers);
-        Assert.Equal(1, Child("Canvas/RunningHand/HandImage").transform.localScale.x);
-        Seconds(9);
-        Assert.Equal(new[] { "PlayAnim", "PlayLeftAnim" }, animator.triggers.Take(2));
+        Assert.Empty(animator.triggers);
+        Assert.Equal(new[] { 1f, -1f, 1f }, new[] { Next(), Next(), Next() });
+        Assert.Equal(new[] { "PlayAnim", "PlayLeftAnim", "PlayAnim" }, animator.triggers);
+        Assert.InRange(Time.time, 15, 27.1f);
     }
 }

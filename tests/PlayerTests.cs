@@ -33,24 +33,25 @@ public class PlayerTests : Session
     public void PlayerWalksJumpsAndDashes()
     {
         PlayerMovements player = Level();
-        Host.Axis("Horizontal", -1);
-        Host.Step(10);
-        Assert.True(player.transform.position == new Vector3(-12.5f, -3, 0));
-        Assert.True(player.transform.localScale.x < 0);
-
         Host.Axis("Horizontal", 1);
-        Press(Jump);
-        Assert.Equal(new Vector2(10, 15), Body(player).velocity);
-        Assert.NotNull(GameObject.Find("JumpFX(Clone)"));
+        Host.Step(10);
+        Assert.True(player.transform.position == new Vector3(-8.5f, -3, 0));
         Assert.True(player.transform.localScale.x > 0);
+
+        Host.Axis("Horizontal", -1);
+        Press(Jump);
+        Assert.Equal(new Vector2(-10, 15), Body(player).velocity);
+        Assert.NotNull(GameObject.Find("JumpFX(Clone)"));
+        Assert.True(player.transform.localScale.x < 0);
+        Host.Axis("Horizontal", 0);
         player.manaAmount = 100;
         Press(Dash);
         Assert.True(player._isDashing);
         Assert.Equal(50, player.manaAmount);
-        Assert.Equal(28.9f, Body(player).velocity.x, 3);
+        Assert.Equal(-28.9f, Body(player).velocity.x, 3);
         Seconds(0.25f);
         Assert.False(player._isDashing);
-        Assert.Equal(new Vector2(10, 0), Body(player).velocity);
+        Assert.Equal(Vector2.zero, Body(player).velocity);
     }
 
     [Fact]
