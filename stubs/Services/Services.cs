@@ -27,7 +27,7 @@ namespace Unity.Services.Authentication
         public static AuthenticationService Instance { get; internal set; } = new AuthenticationService();
 
         public bool IsSignedIn => PlayerId != null;
-        public string PlayerId { get; private set; }
+        internal string PlayerId { get; private set; }
 
         public Task SignInAnonymouslyAsync()
         {

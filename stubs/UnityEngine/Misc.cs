@@ -149,11 +149,11 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        [NonSerialized] public readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
+        [NonSerialized] private readonly Dictionary<string, Color> _colors = new Dictionary<string, Color>();
 
         public void SetColor(string name, Color value)
         {
-            colors[name] = value;
+            _colors[name] = value;
         }
     }
 

@@ -115,7 +115,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get; }
-        public GameObject gameObject => this;
         public bool activeSelf { get; private set; } = true;
         public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
@@ -292,11 +291,12 @@ namespace UnityEngine
     public class Transform : Component
     {
         [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
+        [NonSerialized] private Transform _parent;
         public Vector3 localPosition;
         public Vector3 localScale = new Vector3(1, 1, 1);
         public Quaternion rotation = Quaternion.identity;
 
-        public Transform parent { get; private set; }
+        public Transform parent => _parent;
         public Transform root => parent == null ? this : parent.root;
         public int childCount => children.Count;
 
@@ -314,8 +314,8 @@ namespace UnityEngine
         public void SetParent(Transform newParent, bool worldPositionStays = true)
         {
             Vector3 world = position;
-            parent?.children.Remove(this);
-            parent = newParent;
+            _parent?.children.Remove(this);
+            _parent = newParent;
             newParent?.children.Add(this);
             if (worldPositionStays)
             {

@@ -76,13 +76,14 @@ namespace UnityEngine
 
     public class Collision2D
     {
+        private readonly Collider2D _collider;
+
         internal Collision2D(Collider2D collider)
         {
-            this.collider = collider;
+            _collider = collider;
         }
 
-        public Collider2D collider { get; }
-        public GameObject gameObject => collider.gameObject;
+        public GameObject gameObject => _collider.gameObject;
     }
 
     public struct RaycastHit2D
