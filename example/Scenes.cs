@@ -60,7 +60,7 @@ public static class Scenes
         Transform canvas = Make("Canvas").transform;
         Host.Set(Make("CharacterSelectReady").AddComponent<CharacterSelectReady>(), "playerCountText", Text(canvas, "PlayerCount"));
         Host.Set(Make("CharacterSelectUI", canvas).AddComponent<CharacterSelectUI>(), "readyButton", MakeButton(canvas, "Ready"), "lobbyNameText", Text(canvas, "LobbyName"),
-            "lobbyCodeText", Text(canvas, "LobbyCode"), "newButtonSprite", new Sprite { name = "ReadySprite" });
+            "lobbyCodeText", Text(canvas, "LobbyCode"), "newButtonSprite", new Sprite());
     }
 
     /// <summary>
@@ -96,6 +96,8 @@ public static class Scenes
         detector.minimapIcon = Inactive(Make("MinimapIcon", room.transform));
         Host.Set(detector, "background", Make("Background", room.transform), "enemy", enemy);
         Box(Make("Ground", room.transform, 0, -1.5f), 28, 1).gameObject.layer = GroundLayer;
+        Box(Make("LeftWall", room.transform, -13.5f, 0), 1, 15.5f).gameObject.layer = WallLayer;
+        Box(Make("RightWall", room.transform, 13.5f, 0), 1, 15.5f).gameObject.layer = WallLayer;
         Box(Make("SpawnPoint", room.transform), 1, 1, true).gameObject.layer = SpawnPointLayer;
         for (int i = 0; i < spawners; i++)
         {

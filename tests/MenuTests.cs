@@ -8,6 +8,7 @@ using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 /// <summary>
 /// Lobby, network and menus: jobs 1 to 8, then the lobby flow's error paths, the ready check and
@@ -132,7 +133,7 @@ public class MenuTests : Session
         Assert.Equal("Lobby Code: " + code, Text("Canvas/LobbyCode"));
         Assert.Equal("Waiting for all players... 0/1", Text("Canvas/PlayerCount"));
         Click("Canvas/Ready");
-        Assert.Equal("ReadySprite", Child("Canvas/Ready").GetComponent<Button>().image.sprite.name);
+        Assert.Same(Field<Sprite>(Object.FindObjectOfType<CharacterSelectUI>(), "newButtonSprite"), Child("Canvas/Ready").GetComponent<Button>().image.sprite);
         Host.Step(2);
         Assert.Equal("DemoBackGroundParallax", Scene);
         int seed = CharacterSelectReady.Instance.randomSeed.Value;
@@ -156,7 +157,7 @@ public class MenuTests : Session
     public void SettingsListTheCurrentRefreshRateAndSetTheMixerInDecibels()
     {
         Load("Menu");
-        var settings = UnityEngine.Object.FindObjectOfType<SettingsMenu>();
+        var settings = Object.FindObjectOfType<SettingsMenu>();
         var dropdown = Child("Canvas/SettingsMenu/Resolution").GetComponent<TMP_Dropdown>();
 
         Assert.Equal(new[] { "1280x720 60 Hz", "1920x1080 60 Hz" }, dropdown.options.Select(o => o.text));
@@ -180,7 +181,7 @@ public class MenuTests : Session
     public void SettingsSaveAndLoadThroughPlayerPrefs()
     {
         Load("Menu");
-        var settings = UnityEngine.Object.FindObjectOfType<SettingsMenu>();
+        var settings = Object.FindObjectOfType<SettingsMenu>();
         settings.SetVolume(0.3f);
         settings.SetFXVolume(0.4f);
         settings.SetMusicVolume(0.5f);
@@ -188,7 +189,7 @@ public class MenuTests : Session
         settings.SaveSettings();
 
         Load("Menu");
-        settings = UnityEngine.Object.FindObjectOfType<SettingsMenu>();
+        settings = Object.FindObjectOfType<SettingsMenu>();
         Screen.fullScreen = true;
         settings.LoadSettings();
         Assert.Equal((0.3f, 0.4f, 0.5f), (settings.volumeSlider.value, settings.fxSlider.value, settings.musicSlider.value));

@@ -52,6 +52,26 @@ public class PlayerTests : Session
         Seconds(0.25f);
         Assert.False(player._isDashing);
         Assert.Equal(Vector2.zero, Body(player).velocity);
+        player.transform.position = new Vector3(-10.5f, -3, 0);
+        Host.Step();
+        Assert.NotNull(GameObject.Find("LandFx(Clone)"));
+    }
+
+    [Fact]
+    public void WallSlideCapsTheFallAndWallJumpPushesAway()
+    {
+        PlayerMovements player = Level();
+        player.transform.position = new Vector3(1.9f, 0, 0);
+        Body(player).velocity = new Vector2(0, -10);
+        Host.Axis("Horizontal", 1);
+        Host.Step(2);
+        Assert.Equal(-2, Body(player).velocity.y);
+        Assert.True(player._animator.GetBool("IsWallSliding"));
+
+        Press(Jump);
+        Assert.Equal(new Vector2(-8, 15), Body(player).velocity);
+        Seconds(0.12f);
+        Assert.Equal(10, Body(player).velocity.x);
     }
 
     [Fact]
