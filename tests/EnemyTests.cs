@@ -26,12 +26,6 @@ public class EnemyTests : Session
         return enemy.AddComponent<T>();
     }
 
-    private Enemy Drone(Vector3 position)
-    {
-        GameObject prefab = Field<GameObject>(Object.FindObjectOfType<RoomPlayerDetector>(), "enemy");
-        return Object.Instantiate(prefab, position, Quaternion.identity).GetComponent<Enemy>();
-    }
-
     private GameObject Boss(Vector3 offset)
     {
         _player.transform.position = Scenes.Boss1Position;

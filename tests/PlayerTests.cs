@@ -23,12 +23,6 @@ public class PlayerTests : Session
         return remote;
     }
 
-    private static Enemy Drone(Vector3 position)
-    {
-        var detector = Object.FindObjectOfType<RoomPlayerDetector>();
-        return Object.Instantiate(Field<GameObject>(detector, "enemy"), position, Quaternion.identity).GetComponent<Enemy>();
-    }
-
     [Fact]
     public void PlayerWalksJumpsAndDashes()
     {
