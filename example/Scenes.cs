@@ -17,6 +17,13 @@ public static class Scenes
     public static readonly Vector3 Level2Position = new Vector3(998, -3.5f, 0), Boss1Position = new Vector3(-394.9693f, -14.59973f, 0);
 
     /// <summary>
+    /// RoomMapGenerator scales rooms, doors and layouts by 6.5, and PlayerMovements keeps the player
+    /// at 1.2225 x 1.2135, mirrored when it faces left: their children's local positions are given
+    /// in those units.
+    /// </summary>
+    private const float RoomScale = 6.5f, PlayerScaleX = 1.2225f, PlayerScaleY = 1.2135f;
+
+    /// <summary>
     /// Registers the scenes and makes the objects kept across them.
     /// </summary>
     public static void Boot()
@@ -95,13 +102,13 @@ public static class Scenes
         detector.spawnerLayers = 1 << SpawnerLayer;
         detector.minimapIcon = Inactive(Make("MinimapIcon", room.transform));
         Host.Set(detector, "background", Make("Background", room.transform), "enemy", enemy);
-        Box(Make("Ground", room.transform, 0, -1.5f), 28, 1).gameObject.layer = GroundLayer;
-        Box(Make("LeftWall", room.transform, -13.5f, 0), 1, 15.5f).gameObject.layer = WallLayer;
-        Box(Make("RightWall", room.transform, 13.5f, 0), 1, 15.5f).gameObject.layer = WallLayer;
+        Box(Make("Ground", room.transform, 0, -1.5f / RoomScale), 28, 1).gameObject.layer = GroundLayer;
+        Box(Make("LeftWall", room.transform, -13.5f / RoomScale, 0), 1, 15.5f).gameObject.layer = WallLayer;
+        Box(Make("RightWall", room.transform, 13.5f / RoomScale, 0), 1, 15.5f).gameObject.layer = WallLayer;
         Box(Make("SpawnPoint", room.transform), 1, 1, true).gameObject.layer = SpawnPointLayer;
         for (int i = 0; i < spawners; i++)
         {
-            Box(Make("Spawner", room.transform, 8 * i - 4, 2), 1, 1, true).gameObject.layer = SpawnerLayer;
+            Box(Make("Spawner", room.transform, (8 * i - 4) / RoomScale, 2 / RoomScale), 1, 1, true).gameObject.layer = SpawnerLayer;
         }
         exit?.transform.SetParent(room.transform, false);
         return Host.Prefab(room);
@@ -118,7 +125,7 @@ public static class Scenes
     private static GameObject Layout()
     {
         GameObject layout = Make("Layout");
-        GameObject platform = Make("OneWayPlatform", layout.transform, 0, -1);
+        GameObject platform = Make("OneWayPlatform", layout.transform, 0, -1 / RoomScale);
         platform.tag = "OneWayPlatform";
         platform.layer = GroundLayer;
         Box(platform, 4, 0.5f);
@@ -207,6 +214,7 @@ public static class Scenes
         GameObject player = Make("Player", null, -10.5f, -3);
         player.tag = "Player";
         player.layer = PlayerLayer;
+        player.transform.localScale = new Vector3(PlayerScaleX, PlayerScaleY, 1);
         player.AddComponent<NetworkObject>();
         player.AddComponent<ClientNetworkTransform>();
         player.AddComponent<Rigidbody2D>();
@@ -223,13 +231,13 @@ public static class Scenes
         movements.wallJumpForce = new Vector2(8, 15);
         movements.MiniMapSprite = Make("MiniMapSprite", player.transform);
         movements.MiniMapSprite.AddComponent<SpriteRenderer>();
-        Host.Set(movements, "_movementAudioSource", audio, "groundCheck", Make("GroundCheck", player.transform, 0, -1).transform, "collisionMask", (LayerMask)(1 << GroundLayer),
-            "wallCheck", Make("WallCheck", player.transform, 0.6f, 0).transform, "wallLayer", (LayerMask)(1 << WallLayer));
+        Host.Set(movements, "_movementAudioSource", audio, "groundCheck", Make("GroundCheck", player.transform, 0, -1 / PlayerScaleY).transform, "collisionMask", (LayerMask)(1 << GroundLayer),
+            "wallCheck", Make("WallCheck", player.transform, 0.6f / PlayerScaleX, 0).transform, "wallLayer", (LayerMask)(1 << WallLayer));
 
         var combat = player.AddComponent<PlayerCombat>();
         combat.script = movements;
         combat.animator = animator;
-        combat.attackpoint = Make("AttackPoint", player.transform, 1, 0).transform;
+        combat.attackpoint = Make("AttackPoint", player.transform, 1 / PlayerScaleX, 0).transform;
         combat.enemyLayers = 1 << EnemyLayer;
         Host.Set(combat, "combatSource", audio, "projectilePrefab", Projectile<PlayerProjectileBehaviour>("PlayerProjectile"), "playercollider", collider);
 

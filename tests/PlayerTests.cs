@@ -55,17 +55,17 @@ public class PlayerTests : Session
     public void WallSlideCapsTheFallAndWallJumpPushesAway()
     {
         PlayerMovements player = Level();
-        player.transform.position = new Vector3(1.9f, 0, 0);
+        player.transform.position = new Vector3(-22.9f, 0, 0);
         Body(player).velocity = new Vector2(0, -10);
-        Host.Axis("Horizontal", 1);
+        Host.Axis("Horizontal", -1);
         Host.Step(2);
         Assert.Equal(-2, Body(player).velocity.y);
         Assert.True(player._animator.GetBool("IsWallSliding"));
 
         Press(Jump);
-        Assert.Equal(new Vector2(-8, 15), Body(player).velocity);
+        Assert.Equal(new Vector2(8, 15), Body(player).velocity);
         Seconds(0.12f);
-        Assert.Equal(10, Body(player).velocity.x);
+        Assert.Equal(-10, Body(player).velocity.x);
     }
 
     [Fact]
@@ -144,18 +144,24 @@ public class PlayerTests : Session
     public void MeleeAttackHurtsEnemiesAndTheBossAndFiresTheProjectileUpgrade()
     {
         PlayerMovements player = Level();
-        Enemy drone = Drone(player.transform.position + new Vector3(1, 0, 0));
+        Enemy right = Drone(player.transform.position + new Vector3(1, 0, 0)), left = Drone(player.transform.position + new Vector3(-1, 0, 0));
         player.manaAmount = 0;
         Press(Attack);
 
         Assert.Contains("Attack", player._animator.triggers);
-        Assert.Equal(-10, drone.currentHealth);
+        Assert.Equal(new[] { -10, 10 }, new[] { right.currentHealth, left.currentHealth });
         Assert.Equal(40, player.manaAmount);
+        Host.Axis("Horizontal", -1);
+        Host.Step();
+        Host.Axis("Horizontal", 0);
+        Seconds(0.4f);
+        Press(Attack);
+        Assert.Equal(-10, left.currentHealth);
 
         player.transform.position = Scenes.Boss1Position;
         Host.Step();
         var boss = GameObject.FindWithTag("Boss1").GetComponent<BossScripts>();
-        boss.transform.position = player.transform.position + new Vector3(1, 0, 0);
+        boss.transform.position = player.transform.position + new Vector3(-1, 0, 0);
         player.EnableProjectile();
         Seconds(0.4f);
         player.manaAmount = 40;
@@ -163,7 +169,7 @@ public class PlayerTests : Session
         Assert.Equal(90, boss.currentHealth);
         Assert.Equal(60, player.manaAmount);
         GameObject projectile = GameObject.Find("PlayerProjectile(Clone)");
-        Assert.Equal(new Vector2(10, 0), projectile.GetComponent<Rigidbody2D>().velocity);
+        Assert.Equal(new Vector2(-10, 0), projectile.GetComponent<Rigidbody2D>().velocity);
     }
 
     [Fact]
@@ -192,7 +198,8 @@ public class PlayerTests : Session
         player.transform.position = Scenes.Boss1Position;
         Host.Step();
         GameObject boss = GameObject.FindWithTag("Boss1");
-        boss.transform.position = player.transform.position + new Vector3(2, 0, 0);
+        boss.transform.position = player.transform.position + new Vector3(-4.5f, 0, 0);
+        Seconds(1.1f);
         boss.GetComponent<BossAI>().CacAtk();
 
         Assert.Contains("Death", player._animator.triggers);

@@ -94,6 +94,39 @@ namespace UnityEngine
         public static Quaternion identity => new Quaternion(Vector3.zero);
 
         public static Quaternion AngleAxis(float angle, Vector3 axis) => new Quaternion(axis.normalized * angle);
+
+        /// <summary>
+        /// Turns a point in the engine's order, about z, then x, then y; back undoes the turn.
+        /// </summary>
+        internal Vector3 Turn(Vector3 point, bool back = false)
+        {
+            Vector3 angles = back ? eulerAngles * -1 : eulerAngles;
+            return back ? AboutZ(AboutX(AboutY(point, angles.y), angles.x), angles.z) : AboutY(AboutX(AboutZ(point, angles.z), angles.x), angles.y);
+        }
+
+        private static Vector3 AboutX(Vector3 point, float degrees)
+        {
+            (float cos, float sin) = CosSin(degrees);
+            return new Vector3(point.x, cos * point.y - sin * point.z, sin * point.y + cos * point.z);
+        }
+
+        private static Vector3 AboutY(Vector3 point, float degrees)
+        {
+            (float cos, float sin) = CosSin(degrees);
+            return new Vector3(cos * point.x + sin * point.z, point.y, cos * point.z - sin * point.x);
+        }
+
+        private static Vector3 AboutZ(Vector3 point, float degrees)
+        {
+            (float cos, float sin) = CosSin(degrees);
+            return new Vector3(cos * point.x - sin * point.y, sin * point.x + cos * point.y, point.z);
+        }
+
+        private static (float, float) CosSin(float degrees)
+        {
+            double radians = degrees * Math.PI / 180;
+            return ((float)Math.Cos(radians), (float)Math.Sin(radians));
+        }
     }
 
     public struct Color

@@ -285,8 +285,8 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// World position is the parent's position plus localPosition; scale and rotation do not
-    /// compose.
+    /// World position composes down the hierarchy as in the engine: a point in this transform's
+    /// space is scaled, turned and moved by it, then by each parent in turn.
     /// </summary>
     public class Transform : Component
     {
@@ -302,8 +302,28 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get => parent == null ? localPosition : parent.position + localPosition;
-            set => localPosition = parent == null ? value : value - parent.position;
+            get => parent == null ? localPosition : parent.TransformPoint(localPosition);
+            set => localPosition = parent == null ? value : parent.InverseTransformPoint(value);
+        }
+
+        internal Vector3 TransformPoint(Vector3 point)
+        {
+            Vector3 world = localPosition + rotation.Turn(new Vector3(localScale.x * point.x, localScale.y * point.y, localScale.z * point.z));
+            return parent == null ? world : parent.TransformPoint(world);
+        }
+
+        /// <summary>
+        /// The inverse of TransformPoint; a zero scale component leaves that local component 0.
+        /// </summary>
+        internal Vector3 InverseTransformPoint(Vector3 point)
+        {
+            Vector3 local = rotation.Turn((parent == null ? point : parent.InverseTransformPoint(point)) - localPosition, true);
+            return new Vector3(Unscale(local.x, localScale.x), Unscale(local.y, localScale.y), Unscale(local.z, localScale.z));
+        }
+
+        private static float Unscale(float value, float scale)
+        {
+            return scale == 0 ? 0 : value / scale;
         }
 
         public Transform GetChild(int index)
