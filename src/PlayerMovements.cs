@@ -371,9 +371,9 @@ public class PlayerMovements : NetworkBehaviour
     void HandleManaRegen()
     {
         if (manaAmount < 0) { manaAmount = 0; }
-        // Once mana goes past MANA_MAX, it is set to the cap: 100, or 150 with the ManaMax
-        // upgrade.
-        if (manaAmount > MANA_MAX) { manaAmount = MANA_MAX * (Upgrades[UpgradeType.ManaMax] ? 1.5f : 1); }
+        // Once mana goes past the cap, 100, or 150 with the ManaMax upgrade, it is set to the cap.
+        float manaCap = MANA_MAX * (Upgrades[UpgradeType.ManaMax] ? 1.5f : 1);
+        if (manaAmount > manaCap) { manaAmount = manaCap; }
         // Mana regenerates only while the body has moved since last frame and is not dashing. The
         // rate is 2 × 40 = 80 per second, or 120 with the upgrade, so a 50-cost dash refills in
         // about 0.63 s of movement.

@@ -365,8 +365,8 @@ public class RoomMapGenerator : MonoBehaviour
 
     /// <summary>
     /// A side stays open only when the neighbour has the matching door, so a pair survives only if
-    /// both flags were true. Scan order does not change the result. Sides facing the grid edge are
-    /// not touched.
+    /// both flags were true. Scan order does not change the result. A side facing the grid edge is
+    /// closed.
     /// </summary>
     private void CloseOutsideDoors()
     {
@@ -381,33 +381,21 @@ public class RoomMapGenerator : MonoBehaviour
                     continue;
                 }
 
-                if (j + 1 < gridSize)
+                if (j + 1 >= gridSize || map[i, j + 1] == null || !map[i, j + 1].SouthDoor)
                 {
-                    if (map[i, j + 1] == null || !map[i, j + 1].SouthDoor)
-                    {
-                        map[i, j].NorthDoor = false;
-                    }
+                    map[i, j].NorthDoor = false;
                 }
-                if (j - 1 >= 0)
+                if (j - 1 < 0 || map[i, j - 1] == null || !map[i, j - 1].NorthDoor)
                 {
-                    if (map[i, j - 1] == null || !map[i, j - 1].NorthDoor)
-                    {
-                        map[i, j].SouthDoor = false;
-                    }
+                    map[i, j].SouthDoor = false;
                 }
-                if (i + 1 < gridSize)
+                if (i + 1 >= gridSize || map[i + 1, j] == null || !map[i + 1, j].WestDoor)
                 {
-                    if (map[i + 1, j] == null || !map[i + 1, j].WestDoor)
-                    {
-                        map[i, j].EastDoor = false;
-                    }
+                    map[i, j].EastDoor = false;
                 }
-                if (i - 1 >= 0)
+                if (i - 1 < 0 || map[i - 1, j] == null || !map[i - 1, j].EastDoor)
                 {
-                    if (map[i - 1, j] == null || !map[i - 1, j].EastDoor)
-                    {
-                        map[i, j].WestDoor = false;
-                    }
+                    map[i, j].WestDoor = false;
                 }
             }
         }

@@ -55,18 +55,22 @@ public class LevelTests : Session
     [Fact]
     public void OpenDoorsMatchTheirNeighboursAndEachClosedSideHasADoor()
     {
-        Level(77);
-
-        foreach (Room[,] map in Maps)
+        Level();
+        for (int seed = 3000; seed < 3030; seed++)
         {
-            int size = map.GetLength(0);
-            foreach (var (i, j, room) in Cells(map))
+            CharacterSelectReady.Instance.randomSeed.Value = seed;
+            Load("DemoBackGroundParallax");
+            foreach (Room[,] map in Maps)
             {
-                Assert.Equal(room.NorthDoor, j + 1 < size && map[i, j + 1]?.SouthDoor == true);
-                Assert.Equal(room.SouthDoor, j > 0 && map[i, j - 1]?.NorthDoor == true);
-                Assert.Equal(room.EastDoor, i + 1 < size && map[i + 1, j]?.WestDoor == true);
-                Assert.Equal(room.WestDoor, i > 0 && map[i - 1, j]?.EastDoor == true);
-                Assert.Equal(new[] { !room.NorthDoor, !room.SouthDoor, !room.EastDoor, !room.WestDoor }, DoorObjects(room).Select(door => door != null));
+                int size = map.GetLength(0);
+                foreach (var (i, j, room) in Cells(map))
+                {
+                    Assert.Equal(room.NorthDoor, j + 1 < size && map[i, j + 1]?.SouthDoor == true);
+                    Assert.Equal(room.SouthDoor, j > 0 && map[i, j - 1]?.NorthDoor == true);
+                    Assert.Equal(room.EastDoor, i + 1 < size && map[i + 1, j]?.WestDoor == true);
+                    Assert.Equal(room.WestDoor, i > 0 && map[i - 1, j]?.EastDoor == true);
+                    Assert.Equal(new[] { !room.NorthDoor, !room.SouthDoor, !room.EastDoor, !room.WestDoor }, DoorObjects(room).Select(door => door != null));
+                }
             }
         }
     }
@@ -178,8 +182,13 @@ public class LevelTests : Session
 
         Assert.True(player.Upgrades[UpgradeType.ManaMax]);
         Assert.True(pickup == null);
-        player.manaAmount = 120;
-        Host.Step();
+        player.manaAmount = 100;
+        Host.Axis("Horizontal", 1);
+        Host.Step(10);
+        Assert.Equal(114.4f, player.manaAmount, 3);
+        Host.Step(30);
+        Host.Axis("Horizontal", 0);
+        Host.Step(2);
         Assert.Equal(150, player.manaAmount);
     }
 }
