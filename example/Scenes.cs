@@ -273,11 +273,16 @@ public static class Scenes
     {
         GameObject panel = Make("SettingsMenu", parent);
         var settings = panel.AddComponent<SettingsMenu>();
-        Host.Set(settings, "resolutionDropdown", Make("Resolution", panel.transform).AddComponent<TMP_Dropdown>());
+        var resolution = Make("Resolution", panel.transform).AddComponent<TMP_Dropdown>();
+        resolution.onValueChanged.AddListener(settings.SetResolution);
+        Host.Set(settings, "resolutionDropdown", resolution);
+        Make("FullScreen", panel.transform).AddComponent<Toggle>().onValueChanged.AddListener(settings.SetFullScreen);
         settings.audioMixer = new AudioMixer();
-        settings.volumeSlider = Make("Volume", panel.transform).AddComponent<Slider>();
-        settings.fxSlider = Make("FXVolume", panel.transform).AddComponent<Slider>();
-        settings.musicSlider = Make("MusicVolume", panel.transform).AddComponent<Slider>();
+        settings.volumeSlider = MakeSlider(panel.transform, "Volume", settings.SetVolume);
+        settings.fxSlider = MakeSlider(panel.transform, "FXVolume", settings.SetFXVolume);
+        settings.musicSlider = MakeSlider(panel.transform, "MusicVolume", settings.SetMusicVolume);
+        MakeButton(panel.transform, "Save", settings.SaveSettings);
+        MakeButton(panel.transform, "Load", settings.LoadSettings);
         return panel;
     }
 
@@ -316,5 +321,12 @@ public static class Scenes
             button.onClick.AddListener(call);
         }
         return button;
+    }
+
+    private static Slider MakeSlider(Transform parent, string name, UnityAction<float> call)
+    {
+        var slider = Make(name, parent).AddComponent<Slider>();
+        slider.onValueChanged.AddListener(call);
+        return slider;
     }
 }

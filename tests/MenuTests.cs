@@ -153,46 +153,48 @@ public class MenuTests : Session
         Assert.Equal("CharacterSelection", Scene);
     }
 
+    private static T Control<T>(string name)
+    {
+        return Child("Canvas/SettingsMenu/" + name).GetComponent<T>();
+    }
+
+    private static float Mixer(string name)
+    {
+        Object.FindObjectOfType<SettingsMenu>().audioMixer.GetFloat(name, out float value);
+        return value;
+    }
+
     [Fact]
     public void SettingsListTheCurrentRefreshRateAndSetTheMixerInDecibels()
     {
         Load("Menu");
-        var settings = Object.FindObjectOfType<SettingsMenu>();
-        var dropdown = Child("Canvas/SettingsMenu/Resolution").GetComponent<TMP_Dropdown>();
+        var dropdown = Control<TMP_Dropdown>("Resolution");
 
         Assert.Equal(new[] { "1280x720 60 Hz", "1920x1080 60 Hz" }, dropdown.options.Select(o => o.text));
         Assert.Equal(1, dropdown.value);
-        settings.SetFullScreen(false);
-        settings.SetResolution(0);
-        Assert.Equal((1280, 720, false), (Screen.width, Screen.height, Screen.fullScreen));
-
-        settings.SetVolume(0.1f);
-        settings.SetFXVolume(1);
-        settings.SetMusicVolume(0.5f);
-        Assert.True(settings.audioMixer.GetFloat("Volume", out float volume));
-        Assert.Equal(-20, volume, 3);
-        Assert.True(settings.audioMixer.GetFloat("FXVolume", out float fx));
-        Assert.Equal(0, fx, 3);
-        Assert.True(settings.audioMixer.GetFloat("MusicVolume", out float music));
-        Assert.Equal(-6.021, music, 3);
+        dropdown.value = 0;
+        Assert.Equal((1280, 720), (Screen.width, Screen.height));
+        Control<Toggle>("FullScreen").isOn = true;
+        Assert.True(Screen.fullScreen);
+        Control<Slider>("Volume").value = 0.1f;
+        Assert.Equal(-20, Mixer("Volume"), 3);
     }
 
     [Fact]
     public void SettingsSaveAndLoadThroughPlayerPrefs()
     {
         Load("Menu");
-        var settings = Object.FindObjectOfType<SettingsMenu>();
-        settings.SetVolume(0.3f);
-        settings.SetFXVolume(0.4f);
-        settings.SetMusicVolume(0.5f);
-        Screen.fullScreen = false;
-        settings.SaveSettings();
+        string[] sliders = { "Volume", "FXVolume", "MusicVolume" };
+        Control<Slider>("Volume").value = 0.3f;
+        Control<Slider>("FXVolume").value = 0.4f;
+        Control<Slider>("MusicVolume").value = 0.5f;
+        Click("Canvas/SettingsMenu/Save");
+        Array.ForEach(sliders, name => Control<Slider>(name).value = 1);
+        Control<Toggle>("FullScreen").isOn = true;
 
-        Load("Menu");
-        settings = Object.FindObjectOfType<SettingsMenu>();
-        Screen.fullScreen = true;
-        settings.LoadSettings();
-        Assert.Equal((0.3f, 0.4f, 0.5f), (settings.volumeSlider.value, settings.fxSlider.value, settings.musicSlider.value));
+        Click("Canvas/SettingsMenu/Load");
+        Assert.Equal(new[] { 0.3f, 0.4f, 0.5f }, sliders.Select(name => Control<Slider>(name).value));
+        Assert.Equal(new[] { -10.458, -7.959, -6.021 }, sliders.Select(name => Math.Round(Mixer(name), 3)));
         Assert.False(Screen.fullScreen);
         Assert.Equal(1, PlayerPrefs.GetInt("ResolutionPreference"));
     }
