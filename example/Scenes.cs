@@ -276,7 +276,9 @@ public static class Scenes
         var resolution = Make("Resolution", panel.transform).AddComponent<TMP_Dropdown>();
         resolution.onValueChanged.AddListener(settings.SetResolution);
         Host.Set(settings, "resolutionDropdown", resolution);
-        Make("FullScreen", panel.transform).AddComponent<Toggle>().onValueChanged.AddListener(settings.SetFullScreen);
+        var fullScreen = Make("FullScreen", panel.transform).AddComponent<Toggle>();
+        fullScreen.isOn = Screen.fullScreen;
+        fullScreen.onValueChanged.AddListener(settings.SetFullScreen);
         settings.audioMixer = new AudioMixer();
         settings.volumeSlider = MakeSlider(panel.transform, "Volume", settings.SetVolume);
         settings.fxSlider = MakeSlider(panel.transform, "FXVolume", settings.SetFXVolume);

@@ -7,6 +7,7 @@ public class ArcherAI: AI {
     public bool jumpEnabled = true;
     public int jumpForce = 500;
     private bool _hasTriedJump;
+    private float attackCooldown;
     [SerializeField]
     private GameObject arrowPrefab; 
 
@@ -51,7 +52,9 @@ public class ArcherAI: AI {
     }
 
     protected override void Attack() {
-        if(isInRange) {
+        // The first arrow flies as soon as the target is in range, then one every 1.25 seconds.
+        if(isInRange && attackCooldown <= 0) {
+            attackCooldown = 1.25f;
             Vector3 origin = transform.position;
             Vector3 direction = Target.transform.position - origin;
   
@@ -60,11 +63,13 @@ public class ArcherAI: AI {
             // The arrow flies at a fixed 5 units per second toward where the target was when it
             // was fired.
             projectile.GetComponent<Rigidbody2D>().velocity = direction.normalized * 5;
-
+            // The arrow expires after 2 seconds.
+            Destroy(projectile, 2);
 
 
             return;
         }
+        attackCooldown -= Time.deltaTime;
     }
 
     protected override void Spawn() {

@@ -101,8 +101,8 @@ public class BossAI : AI
             if (Vector3.Distance(transform.position, Target.transform.position) < shootRange)
             {
                 // Damps the velocity by 20% per second; it snaps to zero only when both components
-                // are under 0.1, and negative components also pass that test.
-                Rigidbody2D.velocity = velocity.x < 0.1f && velocity.y < 0.1f ? Vector2.zero : velocity - velocity * (0.2f * Time.deltaTime);
+                // are under 0.1 in size.
+                Rigidbody2D.velocity = Math.Abs(velocity.x) < 0.1f && Math.Abs(velocity.y) < 0.1f ? Vector2.zero : velocity - velocity * (0.2f * Time.deltaTime);
             }
 
 

@@ -26,11 +26,14 @@ public class BossRoomPlayerDetector : MonoBehaviour
     {
         if (col.gameObject.CompareTag("Player"))
         {
-            // Every player entering the trigger closes the door and spawns another boss under the
-            // spawn point.
+            // Every player entering the trigger closes the door; one entering while no boss is alive
+            // spawns the boss under the spawn point.
             bossDoor.SetActive(true);
-            isBossAlive = true;
-            Instantiate(boss, this.bossSpawnPoint.transform);
+            if (!isBossAlive)
+            {
+                isBossAlive = true;
+                Instantiate(boss, this.bossSpawnPoint.transform);
+            }
         }
     }
 
@@ -40,15 +43,14 @@ public class BossRoomPlayerDetector : MonoBehaviour
         {
             isBossAlive = false;
             bossDoor.SetActive(false);
-            // Any player leaving reopens the door and removes one tagged boss after 1.5 seconds.
+            // Any player leaving reopens the door and removes every tagged boss after 1.5 seconds.
             DespawnBoss();
         }
     }
     private void DespawnBoss()
     {
-        // Only the first object tagged Boss1 is found, so extra bosses stay.
-        var bossInstance = GameObject.FindGameObjectWithTag("Boss1");
-        if (bossInstance != null)
+        // Every object tagged Boss1 is removed, so a boss spawned on a quick re-entry goes too.
+        foreach (var bossInstance in GameObject.FindGameObjectsWithTag("Boss1"))
         {
             Destroy(bossInstance, 1.5f);
         }

@@ -34,12 +34,11 @@ public class PlatformerAI : AI {
             {
                 if (hit.collider.gameObject.CompareTag("OneWayPlatform"))
                 {
-                    // When several platform hits are found, each adds force within the same frame,
-                    // since _isJumping does not stop the loop.
                     Rigidbody2D.AddForce(Vector2.up * jumpForce);
                     _isJumping = true;
                     // Jumping is blocked for jumpCooldown seconds.
                     Invoke(nameof(ResetJump), jumpCooldown);
+                    break;
                 }
             }
         } 

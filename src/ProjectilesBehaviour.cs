@@ -34,7 +34,7 @@ public class ProjectilesBehaviour : MonoBehaviour
             }
             else
             {
-                Destroy(this);
+                Destroy(gameObject);
                 Debug.Log("Hit" + col.gameObject.name);
                 col.GetComponent<PlayerCombat>().PlayerDeath();
             }

@@ -75,22 +75,21 @@ public class SettingsMenu : MonoBehaviour
 
         if (PlayerPrefs.HasKey("VolumePreference"))
         {
-            // A missing key reads as 0 from GetFloat.
             volumeSlider.value = PlayerPrefs.GetFloat("VolumePreference");
         }
-        else { volumeSlider.value = PlayerPrefs.GetFloat("VolumePreference"); }
+        else { volumeSlider.value = 1; }
 
         if (PlayerPrefs.HasKey("FXVolumePreference"))
         {
             fxSlider.value = PlayerPrefs.GetFloat("FXVolumePreference");
         }
-        else { fxSlider.value = PlayerPrefs.GetFloat("FXVolumePreference"); }
+        else { fxSlider.value = 1; }
 
         if (PlayerPrefs.HasKey("MusicVolumePreference"))
         {
             musicSlider.value = PlayerPrefs.GetFloat("MusicVolumePreference");
         }
-        else { musicSlider.value = PlayerPrefs.GetFloat("MusicVolumePreference"); }
+        else { musicSlider.value = 1; }
     }
     public void SetVolume(float volume)
     {
@@ -119,8 +118,6 @@ public class SettingsMenu : MonoBehaviour
     public void SetResolution(int resolutionIndex)
     {
         Resolution resolution = filteredResolutions[resolutionIndex];
-        // Fullscreen comes from the saved preference, not Screen.fullScreen. A missing key reads
-        // as 0, which means windowed.
-        Screen.SetResolution(resolution.width, resolution.height, Convert.ToBoolean(PlayerPrefs.GetInt("FullscreenPreference")));
+        Screen.SetResolution(resolution.width, resolution.height, Screen.fullScreen);
     }
 }

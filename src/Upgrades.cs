@@ -27,7 +27,10 @@ public class Upgrade : MonoBehaviour
         // Forced to a trigger so OnTriggerEnter2D fires instead of a physical collision.
         collider.isTrigger = true;
         player = GameObject.FindWithTag("Player");
-        playerMovements = player.GetComponent<PlayerMovements>();
+        if (player != null)
+        {
+            playerMovements = player.GetComponent<PlayerMovements>();
+        }
     }
 
     /// <summary>
@@ -38,7 +41,7 @@ public class Upgrade : MonoBehaviour
     {
         if (upgrade.CompareTag("Player"))
         {
-            playerMovements.Upgrades[upgradeType] = true;
+            upgrade.GetComponent<PlayerMovements>().Upgrades[upgradeType] = true;
             Destroy(gameObject);
         }
     }

@@ -64,6 +64,13 @@ public class EnemyTests : Session
         archer.range = 10;
         Host.Step();
         Assert.Equal(new Vector2(-5, 0), Velocity(GameObject.Find("Arrow(Clone)").transform));
+        int Arrows() => Object.FindObjectsOfType<Rigidbody2D>().Count(body => body.gameObject.name == "Arrow(Clone)");
+        Seconds(1.2f);
+        Assert.Equal(1, Arrows());
+        Seconds(0.1f);
+        Assert.Equal(2, Arrows());
+        Seconds(0.8f);
+        Assert.Equal(1, Arrows());
     }
 
     [Fact]
@@ -187,9 +194,10 @@ public class EnemyTests : Session
         Assert.DoesNotContain("Death", _player._animator.triggers);
 
         Seconds(0.3f);
-        Object.Instantiate(prefab, _player.transform.position, Quaternion.identity);
+        GameObject shot = Object.Instantiate(prefab, _player.transform.position, Quaternion.identity);
         Host.Step();
         Assert.Contains("Death", _player._animator.triggers);
+        Assert.True(shot == null);
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Unity.Netcode;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -163,13 +164,24 @@ public class LevelTests : Session
 
         Assert.True(Field<GameObject>(bossRoom, "bossDoor").activeSelf);
         Assert.Same(Field<GameObject>(bossRoom, "bossSpawnPoint").transform, boss.transform.parent);
+        var other = new GameObject("OtherPlayer") { tag = "Player" };
+        other.AddComponent<BoxCollider2D>();
+        other.AddComponent<Rigidbody2D>().position = Scenes.Boss1Position;
+        Host.Step();
+        Assert.Single(Object.FindObjectsOfType<BossAI>());
+
         player.transform.position = new Vector3(-10.5f, -3, 0);
         Host.Step();
         Assert.False(Field<GameObject>(bossRoom, "bossDoor").activeSelf);
+        player.transform.position = Scenes.Boss1Position;
+        Host.Step();
+        player.transform.position = new Vector3(-10.5f, -3, 0);
+        Host.Step();
         Seconds(1.4f);
         Assert.True(boss != null);
         Seconds(0.2f);
         Assert.True(boss == null);
+        Assert.Empty(Object.FindObjectsOfType<BossAI>());
     }
 
     [Fact]
@@ -190,5 +202,25 @@ public class LevelTests : Session
         Host.Axis("Horizontal", 0);
         Host.Step(2);
         Assert.Equal(150, player.manaAmount);
+
+        GameObject second = GameObject.Find("ManaRegenUpgrade");
+        var other = Object.Instantiate(NetworkManager.Singleton.PlayerPrefab, second.transform.position, Quaternion.identity).GetComponent<PlayerMovements>();
+        Host.Step();
+        Assert.True(other.Upgrades[UpgradeType.ManaRegen]);
+        Assert.False(player.Upgrades[UpgradeType.ManaRegen]);
+    }
+
+    [Fact]
+    public void AnUpgradeAwakeBeforeAnyPlayerGoesToThePlayerTouchingIt()
+    {
+        var pickup = new GameObject("Pickup");
+        pickup.AddComponent<BoxCollider2D>();
+        pickup.AddComponent<Upgrade>();
+        PlayerMovements player = Player();
+        player.transform.position = pickup.transform.position;
+        Host.Step();
+
+        Assert.True(player.Upgrades[UpgradeType.DashAttack]);
+        Assert.True(pickup == null);
     }
 }

@@ -173,11 +173,13 @@ public class MenuTests : Session
         Assert.Equal(new[] { "1280x720 60 Hz", "1920x1080 60 Hz" }, dropdown.options.Select(o => o.text));
         Assert.Equal(1, dropdown.value);
         dropdown.value = 0;
-        Assert.Equal((1280, 720), (Screen.width, Screen.height));
-        Control<Toggle>("FullScreen").isOn = true;
-        Assert.True(Screen.fullScreen);
+        Assert.Equal((1280, 720, true), (Screen.width, Screen.height, Screen.fullScreen));
+        Control<Toggle>("FullScreen").isOn = false;
+        Assert.False(Screen.fullScreen);
         Control<Slider>("Volume").value = 0.1f;
         Assert.Equal(-20, Mixer("Volume"), 3);
+        Click("Canvas/SettingsMenu/Load");
+        Assert.Equal(new[] { 1f, 1f, 1f }, new[] { "Volume", "FXVolume", "MusicVolume" }.Select(name => Control<Slider>(name).value));
     }
 
     [Fact]
@@ -190,12 +192,12 @@ public class MenuTests : Session
         Control<Slider>("MusicVolume").value = 0.5f;
         Click("Canvas/SettingsMenu/Save");
         Array.ForEach(sliders, name => Control<Slider>(name).value = 1);
-        Control<Toggle>("FullScreen").isOn = true;
+        Control<Toggle>("FullScreen").isOn = false;
 
         Click("Canvas/SettingsMenu/Load");
         Assert.Equal(new[] { 0.3f, 0.4f, 0.5f }, sliders.Select(name => Control<Slider>(name).value));
         Assert.Equal(new[] { -10.458, -7.959, -6.021 }, sliders.Select(name => Math.Round(Mixer(name), 3)));
-        Assert.False(Screen.fullScreen);
+        Assert.True(Screen.fullScreen);
         Assert.Equal(1, PlayerPrefs.GetInt("ResolutionPreference"));
     }
 

@@ -205,6 +205,11 @@ namespace UnityEngine
         {
             return FindWithTag(tag);
         }
+
+        public static GameObject[] FindGameObjectsWithTag(string tag)
+        {
+            return Engine.Objects.Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
+        }
     }
 
     public class Component : Object
